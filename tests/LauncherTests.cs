@@ -127,7 +127,7 @@ public class LauncherTests : IClassFixture<FtpServer>, IDisposable
     {
         using (Form1 form = new Form1())
         {
-            IntPtr handle = form.Handle;
+            IntPtr handle = form.Handle; // the window exists, as when it is shown, so Invoke works
             List<string> shown = new List<string>();
             form.percentageLabel.TextChanged += (sender, e) => shown.Add(form.percentageLabel.Text);
             form.UpdateGameFiles();
