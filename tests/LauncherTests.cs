@@ -158,8 +158,9 @@ public class LauncherTests : IClassFixture<FtpServer>, IDisposable
     private static void AssertSameFiles(string expected, string actual)
     {
         Func<string, string[]> files = folder => Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(f => f.Substring(folder.Length)).OrderBy(f => f).ToArray();
-        Assert.Equal(files(expected), files(actual));
-        foreach (string file in files(expected))
+        string[] expectedFiles = files(expected);
+        Assert.Equal(expectedFiles, files(actual));
+        foreach (string file in expectedFiles)
         {
             Assert.Equal(File.ReadAllBytes(expected + file), File.ReadAllBytes(actual + file));
         }
