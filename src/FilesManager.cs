@@ -182,7 +182,7 @@ public class FilesManager
     {
         for (int i = 0; i < ftpFiles.folders.Count; i++)
         {
-            D_Folder compareFolder = (pcFiles.folders.Count > 0 && i <= pcFiles.folders.Count - 1) ? pcFiles.folders[i] : null;
+            D_Folder compareFolder = pcFiles.folders.Find(o => o.name == ftpFiles.folders[i].name);
             D_Folder baseFolder = ftpFiles.folders[i];
 
             if (compareFolder != null)
@@ -199,7 +199,7 @@ public class FilesManager
 
         for (int i = 0; i < ftpFiles.files.Count; i++)
         {
-            D_File baseFile = (pcFiles.files.Count > 0 && i <= pcFiles.files.Count - 1) ? pcFiles.files[i] : null;
+            D_File baseFile = pcFiles.files.Find(o => o.name == ftpFiles.files[i].name);
             D_File modFile = ftpFiles.files[i];
 
             if (baseFile != null)
@@ -211,7 +211,7 @@ public class FilesManager
                 else
                 {
                     ftpFiles.files.RemoveAt(i);
-                    pcFiles.files.RemoveAt(i);
+                    pcFiles.files.Remove(baseFile);
                     i -= 1;
                 }
             }

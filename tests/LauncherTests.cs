@@ -51,8 +51,12 @@ public class LauncherTests : IClassFixture<FtpServer>, IDisposable
         File.SetLastWriteTime(unchanged, new DateTime(2000, 1, 1));
         Write(server.GameFolder, "readme.txt", 15);
         File.Delete(Path.Combine(ConnectionsParameters.gameFolderPath, "data", "maps", "map1.txt"));
+        Write(ConnectionsParameters.gameFolderPath, "log.txt", 12); // files and folders the server lacks are paired with none
+        Write(ConnectionsParameters.gameFolderPath, "config/settings.txt", 5);
 
         List<string> shown = RunUpdate();
+        File.Delete(Path.Combine(ConnectionsParameters.gameFolderPath, "log.txt"));
+        Directory.Delete(Path.Combine(ConnectionsParameters.gameFolderPath, "config"), true);
 
         AssertSameFiles(server.GameFolder, ConnectionsParameters.gameFolderPath);
         Assert.Equal(new DateTime(2000, 1, 1), File.GetLastWriteTime(unchanged));
