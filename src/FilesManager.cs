@@ -261,17 +261,17 @@ public class FilesManager
             {
                 if (currentFilesCountInQueue > 0)
                 {
-                    var porcentage = (currentDownloadedFilesCount * 100) / currentFilesCountInQueue;
+                    var percentage = (currentDownloadedFilesCount * 100) / currentFilesCountInQueue;
 
-                    GameLauncher.Form1.instance.UpdatePercentageOfUpdatesValue(porcentage);
+                    GameLauncher.Form1.instance.UpdatePercentageOfUpdatesValue(percentage);
                 }
             }
             else
             {
                 if (currentFilesCountInQueue > 0)
                 {
-                    var porcentage = (currentDownloadedFilesCount * 100) / currentFilesCountInQueue;
-                    GameLauncher.Form1.instance.UpdatePercentageOfDownloadValue(porcentage);
+                    var percentage = (currentDownloadedFilesCount * 100) / currentFilesCountInQueue;
+                    GameLauncher.Form1.instance.UpdatePercentageOfDownloadValue(percentage);
                 }
                 else
                 {

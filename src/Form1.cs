@@ -44,22 +44,22 @@ namespace GameLauncher
             }));
         }
 
-        public void UpdatePercentageOfDownloadValue(int porcentage)
+        public void UpdatePercentageOfDownloadValue(int percentage)
         {
-            ShowPercentage("Descargando juego: ", porcentage);
+            ShowPercentage("Descargando juego: ", percentage);
         }
 
-        public void UpdatePercentageOfUpdatesValue(int porcentage)
+        public void UpdatePercentageOfUpdatesValue(int percentage)
         {
-            ShowPercentage("Actualizando juego: ", porcentage);
+            ShowPercentage("Actualizando juego: ", percentage);
         }
 
-        private void ShowPercentage(string text, int porcentage)
+        private void ShowPercentage(string text, int percentage)
         {
             Invoke((MethodInvoker)(() =>
             {
-                progressBar.Value = porcentage;
-                percentageLabel.Text = text + porcentage + "%";
+                progressBar.Value = percentage;
+                percentageLabel.Text = text + percentage + "%";
             }));
         }
 
