@@ -62,7 +62,7 @@ public class FilesManager
         return currentDirectoryFolder;
     }
 
-    private D_Folder GetRecursiveFileListFromPath(DirectoryInfo items, D_Folder currentolder)
+    private D_Folder GetRecursiveFileListFromPath(DirectoryInfo items, D_Folder parentFolder)
     {
         foreach (DirectoryInfo item in items.GetDirectories())
         {
@@ -74,9 +74,9 @@ public class FilesManager
             currentFolder.name = item.Name;
             currentFolder.urlOrPath = item.FullName;
 
-            currentolder.folders.Add(GetRecursiveFileListFromPath(item, currentFolder));
+            parentFolder.folders.Add(GetRecursiveFileListFromPath(item, currentFolder));
         }
-        currentolder.folders = currentolder.folders.OrderBy(o => o.name).ToList();
+        parentFolder.folders = parentFolder.folders.OrderBy(o => o.name).ToList();
 
         foreach (FileInfo file in items.GetFiles())
         {
@@ -86,12 +86,12 @@ public class FilesManager
             currentFile.name = file.Name;
             currentFile.urlOrPath = file.FullName;
 
-            currentolder.files.Add(currentFile);
+            parentFolder.files.Add(currentFile);
         }
 
-        currentolder.files = currentolder.files.OrderBy(o => o.size).ToList();
+        parentFolder.files = parentFolder.files.OrderBy(o => o.size).ToList();
 
-        return currentolder;
+        return parentFolder;
     }
 
     // -----------------
@@ -126,7 +126,7 @@ public class FilesManager
         return folder;
     }
     
-    private D_Folder GetRecursiveFileListFromFtp(Ftp client, List<FtpItem> items, D_Folder currentolder, string currentPath)
+    private D_Folder GetRecursiveFileListFromFtp(Ftp client, List<FtpItem> items, D_Folder parentFolder, string currentPath)
     {
         for (int i = 0; i < items.Count; i++)
         {
@@ -142,9 +142,9 @@ public class FilesManager
                 folder.name = item.Name;
                 folder.urlOrPath = currentPath + "/" + item.Name;
 
-                currentolder.folders.Add(GetRecursiveFileListFromFtp(client, client.GetList(currentPath + "/" + item.Name), folder, currentPath + "/" + item.Name));
+                parentFolder.folders.Add(GetRecursiveFileListFromFtp(client, client.GetList(currentPath + "/" + item.Name), folder, currentPath + "/" + item.Name));
 
-                currentolder.folders = currentolder.folders.OrderBy(o => o.name).ToList();
+                parentFolder.folders = parentFolder.folders.OrderBy(o => o.name).ToList();
             }
 
             if (item.IsFile)
@@ -155,12 +155,12 @@ public class FilesManager
                 file.name = item.Name;
                 file.urlOrPath = currentPath + "/" + item.Name;
 
-                currentolder.files.Add(file);
-                currentolder.files = currentolder.files.OrderBy(o => o.size).ToList();
+                parentFolder.files.Add(file);
+                parentFolder.files = parentFolder.files.OrderBy(o => o.size).ToList();
             }
         }
 
-        return currentolder;
+        return parentFolder;
     }
 
     private void NewFolderFilesCounter(D_Folder d_Folder)
