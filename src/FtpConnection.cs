@@ -54,11 +54,11 @@ public class Ftp
 
         return items;
     }
-    internal List<FtpItem> GetList(string v)
+    internal List<FtpItem> GetList(string path)
     {
         List<FtpItem> items = new List<FtpItem>();
 
-        foreach (var item in client.GetListing(v))
+        foreach (var item in client.GetListing(path))
         {
             string itemName = item.Name;
             bool isFolder = false;
