@@ -182,36 +182,34 @@ public class FilesManager
     {
         for (int i = 0; i < ftpFiles.folders.Count; i++)
         {
-            D_Folder compareFolder = pcFiles.folders.Find(o => o.name == ftpFiles.folders[i].name);
-            D_Folder baseFolder = ftpFiles.folders[i];
+            D_Folder pcFolder = pcFiles.folders.Find(o => o.name == ftpFiles.folders[i].name);
+            D_Folder ftpFolder = ftpFiles.folders[i];
 
-            if (compareFolder != null)
+            if (pcFolder != null)
             {
-                CompareFiles(baseFolder, compareFolder);
+                CompareFiles(ftpFolder, pcFolder);
             }
             else
             {
-                D_Folder folder = ftpFiles.folders[i];
-
-                NewFolderFilesCounter(folder);
+                NewFolderFilesCounter(ftpFolder);
             }
         }
 
         for (int i = 0; i < ftpFiles.files.Count; i++)
         {
-            D_File baseFile = pcFiles.files.Find(o => o.name == ftpFiles.files[i].name);
-            D_File modFile = ftpFiles.files[i];
+            D_File pcFile = pcFiles.files.Find(o => o.name == ftpFiles.files[i].name);
+            D_File ftpFile = ftpFiles.files[i];
 
-            if (baseFile != null)
+            if (pcFile != null)
             {
-                if (baseFile.size != modFile.size)
+                if (pcFile.size != ftpFile.size)
                 {
                     currentFilesCountInQueue++;
                 }
                 else
                 {
                     ftpFiles.files.RemoveAt(i);
-                    pcFiles.files.Remove(baseFile);
+                    pcFiles.files.Remove(pcFile);
                     i -= 1;
                 }
             }
